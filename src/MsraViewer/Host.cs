@@ -1,0 +1,11 @@
+using System;
+
+namespace MsraViewer
+{
+    [Serializable()]
+    public class Host
+    {
+        public string Hostname { get; set; }
+        public string HostIP { get; set; }
+    }
+}
