@@ -1,3 +1,4 @@
+using System;
 using System.Net;
 using Xunit;
 
@@ -21,6 +22,27 @@ namespace MsraViewer.Tests
             IPAddress address;
             Assert.False(common.GetResolvedConnecionIPAddress(new string('x', 64) + ".invalid", out address));
             Assert.Null(address);
+        }
+
+        [Fact]
+        public void ASecretIsProtectedAndReadBack()
+        {
+            string protectedSecret = common.EncryptString(common.ToSecureString("my secret"));
+            Assert.NotEqual("my secret", protectedSecret);
+            Assert.Equal("my secret", common.ToInsecureString(common.DecryptString(protectedSecret)));
+        }
+
+        [Fact]
+        public void DecryptingTextThatWasNotProtectedGivesAnEmptySecret()
+        {
+            Assert.Equal(0, common.DecryptString("PASSWORD_PLACEHOLDER").Length);
+            Assert.Throws<ArgumentNullException>(() => common.ToSecureString(null));
+        }
+
+        [Fact]
+        public void IsUserAdministratorAgreesWithRunningAsRoot()
+        {
+            Assert.Equal(Environment.UserName == "root", common.IsUserAdministrator());
         }
     }
 }
