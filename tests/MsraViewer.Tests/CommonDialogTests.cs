@@ -13,10 +13,9 @@ namespace MsraViewer.Tests
 
         // Shows the dialog and, once it is on the screen, lets answer act on its text box and buttons;
         // a dialog that the answer left open is closed at the next tick.
-        private static string ShowAndAnswer(Action<TextBox, Button[]> answer)
+        private static string ShowAndAnswer(object helper, Action<TextBox, Button[]> answer)
         {
             bool answered = false;
-            using (Common common = new Common())
             using (Timer timer = new Timer { Interval = 50 })
             {
                 timer.Tick += (sender, e) =>
@@ -34,28 +33,36 @@ namespace MsraViewer.Tests
                     }
                 };
                 timer.Start();
-                return common.Show("Password", Title);
+                return ((dynamic)helper).Show("Password", Title);
             }
         }
 
-        [Fact]
-        public void ShowGivesTheTypedTextOnOkAndOnEnterAndTheCancelTextOnCancel()
+        public static TheoryData<string, string> HelperClassesAndCancelTexts = new TheoryData<string, string>
         {
-            Assert.Equal("s3cret", ShowAndAnswer((text, buttons) =>
+            { "Common", Resources.cancel1 },
+            { "CommonFunctions", "#cancel#" },
+        };
+
+        [Theory]
+        [MemberData(nameof(HelperClassesAndCancelTexts))]
+        public void ShowGivesTheTypedTextOnOkAndOnEnterAndTheCancelTextOnCancel(string helperClass, string cancelText)
+        {
+            object helper = CommonTests.CreateHelper(helperClass);
+            Assert.Equal("s3cret", ShowAndAnswer(helper, (text, buttons) =>
             {
                 text.Text = "s3cret";
                 buttons.Single(b => b.Text == "Ok").PerformClick();
             }));
-            Assert.Equal("typed", ShowAndAnswer((text, buttons) =>
+            Assert.Equal("typed", ShowAndAnswer(helper, (text, buttons) =>
             {
                 text.Text = "typed";
                 typeof(Control).GetMethod("OnKeyPress", BindingFlags.NonPublic | BindingFlags.Instance)
                     .Invoke(text, new object[] { new KeyPressEventArgs('\r') });
             }));
-            Assert.Equal(Resources.cancel1, ShowAndAnswer((text, buttons) =>
+            Assert.Equal(cancelText, ShowAndAnswer(helper, (text, buttons) =>
             {
                 text.Text = "unused";
-                buttons.Single(b => b.Text == Resources.Cancel).PerformClick();
+                buttons.Single(b => b.Text != "Ok").PerformClick();
             }));
         }
     }

@@ -8,6 +8,14 @@ namespace MsraViewer.Tests
     {
         private readonly Common common = new Common();
 
+        // Common and CommonFunctions, the class of another version, offer the same helpers.
+        public static TheoryData<string> HelperClasses = new TheoryData<string> { "Common", "CommonFunctions" };
+
+        internal static dynamic CreateHelper(string helperClass)
+        {
+            return Activator.CreateInstance(typeof(Common).Assembly.GetType("MsraViewer." + helperClass));
+        }
+
         [Fact]
         public void AnAddressLiteralResolvesToItself()
         {
@@ -24,25 +32,30 @@ namespace MsraViewer.Tests
             Assert.Null(address);
         }
 
-        [Fact]
-        public void ASecretIsProtectedAndReadBack()
+        [Theory]
+        [MemberData(nameof(HelperClasses))]
+        public void ASecretIsProtectedAndReadBack(string helperClass)
         {
-            string protectedSecret = common.EncryptString(common.ToSecureString("my secret"));
+            dynamic helper = CreateHelper(helperClass);
+            string protectedSecret = helper.EncryptString(helper.ToSecureString("my secret"));
             Assert.NotEqual("my secret", protectedSecret);
-            Assert.Equal("my secret", common.ToInsecureString(common.DecryptString(protectedSecret)));
+            Assert.Equal("my secret", (string)helper.ToInsecureString(helper.DecryptString(protectedSecret)));
         }
 
-        [Fact]
-        public void DecryptingTextThatWasNotProtectedGivesAnEmptySecret()
+        [Theory]
+        [MemberData(nameof(HelperClasses))]
+        public void DecryptingTextThatWasNotProtectedGivesAnEmptySecret(string helperClass)
         {
-            Assert.Equal(0, common.DecryptString("PASSWORD_PLACEHOLDER").Length);
-            Assert.Throws<ArgumentNullException>(() => common.ToSecureString(null));
+            dynamic helper = CreateHelper(helperClass);
+            Assert.Equal(0, (int)helper.DecryptString("PASSWORD_PLACEHOLDER").Length);
+            Assert.Throws<ArgumentNullException>(() => helper.ToSecureString(null));
         }
 
-        [Fact]
-        public void IsUserAdministratorAgreesWithRunningAsRoot()
+        [Theory]
+        [MemberData(nameof(HelperClasses))]
+        public void IsUserAdministratorAgreesWithRunningAsRoot(string helperClass)
         {
-            Assert.Equal(Environment.UserName == "root", common.IsUserAdministrator());
+            Assert.Equal(Environment.UserName == "root", (bool)CreateHelper(helperClass).IsUserAdministrator());
         }
     }
 }

@@ -20,18 +20,30 @@ namespace MsraViewer.Tests
             File.Delete(configFile);
         }
 
-        [Fact]
-        public void UpdateConfigChangesASettingAndAddsAMissingOne()
+        [Theory]
+        [MemberData(nameof(CommonTests.HelperClasses), MemberType = typeof(CommonTests))]
+        public void UpdateConfigChangesASettingAndAddsAMissingOne(string helperClass)
         {
-            Assert.Equal("8110", common.GetValue("ListenerPort"));
-            common.UpdateConfig("ListenerPort", "8111");
-            common.UpdateConfig("NewSetting", "added");
+            dynamic helper = CommonTests.CreateHelper(helperClass);
+            Assert.Equal("8110", (string)helper.GetValue("ListenerPort"));
+            helper.UpdateConfig("ListenerPort", "8111");
+            helper.UpdateConfig("NewSetting", "added");
 
-            Assert.Equal("8111", common.GetValue("ListenerPort"));
-            Assert.Equal("added", common.GetValue("NewSetting"));
+            Assert.Equal("8111", (string)helper.GetValue("ListenerPort"));
+            Assert.Equal("added", (string)helper.GetValue("NewSetting"));
             string saved = File.ReadAllText(configFile);
             Assert.Contains("<value>8111</value>", saved);
             Assert.Contains("<setting name=\"NewSetting\" serializeAs=\"String\">", saved);
+        }
+
+        [Fact]
+        public void CommonFunctionsGetValueOfAMissingKeyIsEmpty()
+        {
+            using (CommonFunctions functions = new CommonFunctions())
+            {
+                Assert.Equal(".", functions.GetValue("ViewerKeyPath"));
+                Assert.Equal(string.Empty, functions.GetValue("NoSuchSetting"));
+            }
         }
 
         [Fact]

@@ -126,5 +126,14 @@ namespace MsraViewer.Properties {
                 return ((bool)(this["AddHostToHostfile"]));
             }
         }
+        
+        [global::System.Configuration.ApplicationScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute(".")]
+        public string ViewerKeyPath {
+            get {
+                return ((string)(this["ViewerKeyPath"]));
+            }
+        }
     }
 }
