@@ -45,6 +45,7 @@ namespace MsraViewer.Tests
                 mdi.Show();
                 Assert.True(mdi.IsMdiContainer);
                 Assert.Equal(Resources.Msra_Viewer, mdi.Text);
+                Assert.Equal(new Point(40, 30), mdi.Location);
                 Assert.Equal(new Size(500, 400), mdi.Size);
                 mdi.Location = new Point(60, 50);
                 mdi.Close();
