@@ -19,9 +19,9 @@ namespace MsraViewer
             string hashedPassword = string.Empty;
             if (!string.IsNullOrEmpty(password))
             {
-                HashAlgorithm ha = HashAlgorithm.Create("SHA1");
-                byte[] bData = Encoding.Default.GetBytes(salt + password);
-                hashedPassword = Convert.ToBase64String(ha.ComputeHash(bData));
+                byte[] bData = Encoding.Default.GetBytes(password);
+                Rfc2898DeriveBytes ha = new Rfc2898DeriveBytes(bData, Encoding.Default.GetBytes(salt), 210000, HashAlgorithmName.SHA512);
+                hashedPassword = Convert.ToBase64String(ha.GetBytes(32));
             }
             return hashedPassword;
         }

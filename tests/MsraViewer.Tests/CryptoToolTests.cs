@@ -1,3 +1,6 @@
+using System;
+using System.Security.Cryptography;
+using System.Text;
 using Xunit;
 
 namespace MsraViewer.Tests
@@ -13,6 +16,8 @@ namespace MsraViewer.Tests
             string hash = crypto.EncryptPassword("correct horse", out salt);
             Assert.True(crypto.IsPasswordMatch("correct horse", salt, hash));
             Assert.False(crypto.IsPasswordMatch("wrong horse", salt, hash));
+            string singleSha1Pass = Convert.ToBase64String(SHA1.Create().ComputeHash(Encoding.Default.GetBytes(salt + "correct horse")));
+            Assert.NotEqual(singleSha1Pass, hash);
         }
 
         [Fact]
